@@ -82,6 +82,7 @@ public class LockGeneratorUI : MonoBehaviour
     }
 
     public void MessageEdit(){
+        UpdateUI();
     }
 
     /// <summary>
