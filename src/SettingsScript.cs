@@ -195,9 +195,7 @@ public class SettingsScript : MonoBehaviour
             t = 0.6f;
         }
         DownResify.instance.fixedScale = PlayerPrefs.GetFloat("renderScaleValue", t);
-        // Assigned with notify, unlike the other sliders, so any change handler on this slider
-        // also runs during load.
-        renderScaleSlider.value = DownResify.instance.fixedScale;
+        renderScaleSlider.SetValueWithoutNotify(DownResify.instance.fixedScale);
 
         rumbleStrength = PlayerPrefs.GetFloat("rumbleStrength", rumbleStrengthDefault);
         rumbleContactH = PlayerPrefs.GetFloat("rumbleContactH", rumbleContactHDefault);

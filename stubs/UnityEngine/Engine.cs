@@ -48,8 +48,14 @@ namespace UnityEngine
             quit = true;
         }
 
+        /// <summary>Every object of the scene, for the start program to find them by name.</summary>
+        public static IReadOnlyList<GameObject> sceneObjects { get { return objects; } }
+
+        /// <summary>Unloads the scene: every object is destroyed at once.</summary>
         public static void Reset()
         {
+            foreach (GameObject g in objects) g.destroyed = true;
+            foreach (Component c in components) c.destroyed = true;
             objects.Clear(); components.Clear(); destroyQueue.Clear();
             loaded = quit = false;
         }
