@@ -147,6 +147,10 @@ public class SafeLock : MonoBehaviour
 			wheels[i] = w;
 		}
 		before.driven = null;
+		// The lever starts at rest: a cam past the retraction ends one left over from the last lock.
+		cam.turning = 25;
+		leverTurn.DoUpdate(0);
+		cam.turning = camTurnOffset;
 		cam.Turn(0, false);
 		lowestFencePos = FencePos();
 
@@ -200,7 +204,7 @@ public class SafeLock : MonoBehaviour
 				}
 				if(k == count - 1)
 				{
-					ok = ok && Mathf.Repeat(numbers[k] + camTurnOffset - retractMark, 100) < slack - 2;
+					ok = ok && Mathf.Repeat(numbers[k] + camTurnOffset - retractMark, 100) < slack - 12;
 				}
 				if(ok)
 				{
