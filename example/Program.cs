@@ -55,11 +55,13 @@ public static class Program
     static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
     static KeyCode Key(string s) { return (KeyCode)System.Enum.Parse(typeof(KeyCode), s, true); }
 
-    /// <summary>An object by name, active ones first.</summary>
+    /// <summary>An object by name, active ones first, or an active button by its label.</summary>
     static GameObject Find(string name)
     {
         GameObject g = Engine.sceneObjects.LastOrDefault(o => o.name == name && o.activeInHierarchy)
-            ?? Engine.sceneObjects.LastOrDefault(o => o.name == name);
+            ?? Engine.sceneObjects.LastOrDefault(o => o.name == name)
+            ?? Engine.sceneObjects.FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<Selectable>() != null
+                && o.GetComponentInChildren<TMP_Text>() != null && o.GetComponentInChildren<TMP_Text>().text == name);
         if (g == null) throw new System.ArgumentException("nothing named " + name);
         return g;
     }
@@ -177,8 +179,11 @@ public static class Program
         if (g.GetComponent<Slider>() != null) return "slider " + g.name + ": " + g.GetComponent<Slider>().value.ToString("0.00", CultureInfo.InvariantCulture);
         if (g.GetComponent<ScrollRect>() != null) return "scroll " + g.name + ": " + g.GetComponent<ScrollRect>().verticalNormalizedPosition.ToString("0.00", CultureInfo.InvariantCulture);
         if (g.GetComponent<Shapes.Line>() != null) return "line " + g.name + ": " + g.GetComponent<Shapes.Line>().Start + " to " + g.GetComponent<Shapes.Line>().End;
-        if (g.GetComponent<TMP_Text>() != null) return "text " + g.name + ": " + g.GetComponent<TMP_Text>().text.Replace("\n", " | ");
-        return "object " + g.name + ": " + (g.activeInHierarchy ? "shown" : "hidden") + " at " + g.transform.position;
+        TMP_Text t = g.GetComponent<TMP_Text>();
+        if (t != null) return "text " + g.name + ": " + t.text.Replace("\n", " | ") + (t.color.a < 1 ? " (alpha " + Mathf.Max(0, t.color.a).ToString("0.00", CultureInfo.InvariantCulture) + ")" : "");
+        Renderer r = g.GetComponent<Renderer>();
+        return "object " + g.name + ": " + (g.activeInHierarchy && (r == null || r.enabled) ? "shown" : "hidden") + " at " + g.transform.position
+            + " turned " + g.transform.eulerAngles + (r == null ? "" : " material " + r.material.name);
     }
 
     /// <summary>The current screen, the selected object, every visible text and field, and the dial.</summary>
@@ -195,5 +200,6 @@ public static class Program
                 System.Console.WriteLine(Describe(g));
         }
         System.Console.WriteLine("dial: " + DialReading());
+        System.Console.WriteLine("render scale: " + ScalableBufferManager.widthScaleFactor.ToString("0.00", CultureInfo.InvariantCulture));
     }
 }

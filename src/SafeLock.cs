@@ -177,6 +177,10 @@ public class SafeLock : MonoBehaviour
 			note += (k > 0 ? " - " : "") + ((count - 1 - k) % 2 == 0 ? "L" : "R") + combination[k];
 		}
 		combinationText.text = note;
+		if(lockSettings.showCombination)
+		{
+			GameControl.instance.combinationPostit.SetActive(true);
+		}
 	}
 
 	/// <summary>
