@@ -249,9 +249,10 @@ public class JobTests
     [Fact]
     public void TheControlSchemeIsListedAndItsKeysReachTheGame()
     {
-        string o = Play("click Controls; get ControlsList; tap Escape; frames 3; click Play; frames 10; tap Alpha2");
+        string o = Play("click Controls; get ControlsList; tap Escape; frames 3; click Play; frames 40; tap Alpha2; mouse 1040 540; press Mouse0; move -80 80 10; release Mouse0; dial");
         Assert.Contains("Toggle X-Ray: Alpha4", Value(o, "ControlsList"));
         Assert.Contains("Horizontal Mouse Turn: Mouse1", o);
         Assert.Contains("[sound] pop on", o);
+        Assert.InRange(float.Parse(o.Substring(o.LastIndexOf("dial: ") + 6), System.Globalization.CultureInfo.InvariantCulture), 10, 25);
     }
 }

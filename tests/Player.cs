@@ -11,7 +11,8 @@ public static class Player
 
     public static string Play(string script, string prefs = null, string args = "--random-seed 7")
     {
-        ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\" --prefs \"" + (prefs ?? NewPrefs()) + "\" " + args)
+        string file = prefs ?? NewPrefs();
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\" --prefs \"" + file + "\" " + args)
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
         };
@@ -21,6 +22,7 @@ public static class Player
             p.StandardInput.Close();
             string output = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
+            if (prefs == null) File.Delete(file);
             return output;
         }
     }

@@ -22,7 +22,5 @@ namespace UnityEngine.InputSystem
             Speaker.Say(lowFrequency == 0 && highFrequency == 0 ? "[rumble] " + displayName + " off"
                 : string.Format(CultureInfo.InvariantCulture, "[rumble] {0} low {1:0.00} high {2:0.00}", displayName, lowFrequency, highFrequency));
         }
-
-        public void ResetHaptics() { SetMotorSpeeds(0, 0); }
     }
 }

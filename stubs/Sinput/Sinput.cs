@@ -34,16 +34,15 @@ public static class Sinput
     }
 
     // how: 0 held, 1 pressed this frame, 2 released this frame.
-    static bool Any(KeyCode[] keys, int how)
+    static bool Any(KeyCode[] keys, bool down)
     {
         foreach (KeyCode k in keys)
-            if (how == 0 ? Input.GetKey(k) : how == 1 ? Input.GetKeyDown(k) : Input.GetKeyUp(k)) return true;
+            if (down ? Input.GetKeyDown(k) : Input.GetKey(k)) return true;
         return false;
     }
 
-    public static bool GetButton(string name) { Control c = Find(name); return c != null && Any(c.keys, 0); }
-    public static bool GetButtonDown(string name) { Control c = Find(name); return c != null && Any(c.keys, 1); }
-    public static bool GetButtonUp(string name) { Control c = Find(name); return c != null && Any(c.keys, 2) && !Any(c.keys, 0); }
+    public static bool GetButton(string name) { Control c = Find(name); return c != null && Any(c.keys, false); }
+    public static bool GetButtonDown(string name) { Control c = Find(name); return c != null && Any(c.keys, true); }
 
     // Down this frame, then while held: after 0.4 s and every 0.1 s after that.
     public static bool GetButtonDownRepeating(string name)
@@ -66,7 +65,7 @@ public static class Sinput
     {
         Control c = Find(name);
         if (c == null) return 0;
-        float v = (Any(c.keys, 0) ? 1 : 0) - (Any(c.negativeKeys, 0) ? 1 : 0);
+        float v = (Any(c.keys, false) ? 1 : 0) - (Any(c.negativeKeys, false) ? 1 : 0);
         foreach (string axis in c.mouseAxes) v += Input.GetAxis(axis) * mouseSensitivity;
         return v;
     }

@@ -11,7 +11,6 @@ namespace UnityEngine.Events
         List<UnityAction> calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         // A copy, so a listener may add or remove listeners while the event runs.
         public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
     }
@@ -21,7 +20,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
     }
 }

@@ -35,10 +35,6 @@ namespace UnityEngine
                 if (c is T t && !c.destroyed && c.gameObject.activeInHierarchy) return t;
             return null;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return Engine.components.Where(c => c is T && !c.destroyed && c.gameObject.activeInHierarchy).Cast<T>().ToArray();
-        }
     }
 
     public class GameObject : Object
@@ -104,11 +100,6 @@ namespace UnityEngine
             foreach (Component c in components) if (c is T t && !c.destroyed) return t;
             return default(T);
         }
-        public Component GetComponent(System.Type type)
-        {
-            foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             if (!includeInactive && !activeInHierarchy) return default(T);
@@ -121,12 +112,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        /// <summary>An active object by name, as the engine finds it.</summary>
-        public static GameObject Find(string name)
-        {
-            return Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
     }
 
     public class Component : Object
@@ -135,7 +120,6 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public new string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(System.Type type) { return gameObject.GetComponent(type); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>()
         {

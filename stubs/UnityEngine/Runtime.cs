@@ -10,12 +10,12 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime, unscaledDeltaTime, time, unscaledTime;
+        public static float deltaTime, unscaledDeltaTime, time;
         public static int frameCount;
         internal static void Advance(float dt)
         {
             deltaTime = unscaledDeltaTime = dt;
-            time += dt; unscaledTime += dt;
+            time += dt;
             frameCount++;
         }
     }
@@ -34,8 +34,8 @@ namespace UnityEngine
     /// <summary>Keys, mouse buttons and the mouse as the start program sets them between frames.</summary>
     public static class Input
     {
-        static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static HashSet<KeyCode> pendingDown = new HashSet<KeyCode>(), pendingUp = new HashSet<KeyCode>();
+        static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+        static HashSet<KeyCode> pendingDown = new HashSet<KeyCode>();
         static Vector3 framePosition, lastPosition;
         static float pendingScroll, scroll;
         public static Vector3 mousePosition;
@@ -44,27 +44,22 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool hold)
         {
             if (hold && held.Add(key)) pendingDown.Add(key);
-            if (!hold && held.Remove(key)) pendingUp.Add(key);
+            if (!hold) held.Remove(key);
         }
         public static void MoveMouse(Vector3 to) { mousePosition = to; }
         public static void Scroll(float amount) { pendingScroll += amount; }
 
         internal static void BeginFrame()
         {
-            down = new HashSet<KeyCode>(pendingDown); up = new HashSet<KeyCode>(pendingUp);
-            pendingDown.Clear(); pendingUp.Clear();
+            down = new HashSet<KeyCode>(pendingDown);
+            pendingDown.Clear();
             lastPosition = framePosition; framePosition = mousePosition;
             scroll = pendingScroll; pendingScroll = 0;
         }
-        internal static void EndFrame() { down.Clear(); up.Clear(); lastPosition = framePosition; }
+        internal static void EndFrame() { down.Clear(); lastPosition = framePosition; }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
 
         /// <summary>The project's mouse axes: movement this frame in pixels times 0.1, and the wheel.</summary>
         public static float GetAxis(string axis)
@@ -74,7 +69,6 @@ namespace UnityEngine
             if (axis == "Mouse ScrollWheel") return scroll;
             return 0;
         }
-        public static float GetAxisRaw(string axis) { return GetAxis(axis); }
     }
 
     /// <summary>Preferences in a text file (PlayerPrefs.path), read at first use, written on Save.</summary>
@@ -121,9 +115,7 @@ namespace UnityEngine
         public static int GetInt(string key, int d = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : d; }
         public static float GetFloat(string key, float d = 0) { return Values.TryGetValue(key, out object v) && v is float f ? f : d; }
         public static string GetString(string key, string d = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : d; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
     }
 
     public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, Android, IPhonePlayer }
@@ -132,7 +124,6 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate = -1;
-        public static bool isQuitting { get { return Engine.quit; } }
         /// <summary>OnApplicationQuit runs, the preferences are written and the run ends.</summary>
         public static void Quit() { Engine.Quit(); }
     }

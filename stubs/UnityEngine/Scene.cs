@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
         /// <summary>A ray from the camera through a screen point, from its pose and vertical field of view.</summary>
         public Ray ScreenPointToRay(Vector3 p)
         {
@@ -82,7 +81,6 @@ namespace UnityEngine
                 for (int i = 0; i < w; i++) block[j * w + i] = pixels[(y + j) * width + x + i];
             return block;
         }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
         public void Apply() { }
     }
 
