@@ -396,6 +396,7 @@ public static class Scene
         Transform g = gen.transform;
         gen.firstSelected = Btn("Generate", g, "Generate", generator.SubmitNewLockToGenerate);
         Btn("GeneratorCancel", g, "Cancel", generator.CancelLockGeneration);
+        Btn("GeneratorSeed", g, "Seed", ui.SeedMenu);
         generator.minWheelsText = Btn("MinWheelsUp", g, "+", () => generator.ChangeMinWheels(1)).GetComponentInChildren<TextMeshProUGUI>();
         Btn("MinWheelsDown", g, "-", () => generator.ChangeMinWheels(-1));
         generator.maxWheelsText = Btn("MaxWheelsUp", g, "+", () => generator.ChangeMaxWheels(1)).GetComponentInChildren<TextMeshProUGUI>();

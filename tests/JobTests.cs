@@ -35,7 +35,7 @@ public class JobTests
     [Fact]
     public void GeneratorButtonsChangeTheirSettingAndTheSeedFollows()
     {
-        string o = Play("click NewLock; click MinWheelsDown; click Tolerance; click WheelFlies; click AllowXRay; get SeedField; get MinWheelsUpLabel; get ToleranceLabel");
+        string o = Play("click NewLock; click MinWheelsDown; click Tolerance; click WheelFlies; click AllowXRay; get MinWheelsUpLabel; get ToleranceLabel; click Seed; show");
         Assert.Matches("^23A21Y_11101_[0-9A-F]+$", Value(o, "SeedField"));
         Assert.Equal("<size=50%>Min Wheels:</size> | 2", Value(o, "MinWheelsUpLabel"));
         Assert.EndsWith("Medium", Value(o, "ToleranceLabel"));
@@ -223,10 +223,11 @@ public class JobTests
     [Fact]
     public void ADropdownListScrollsToTheSelectionAndPicksWithKeys()
     {
-        string o = Play("click Settings; click DisplaySettings; dropdown VSyncDropdown 2; click FrameRateDropdown; get Dropdown List; tap DownArrow; tap DownArrow; get Dropdown List; tap Return; get FrameRateDropdown");
+        string o = Play("click Settings; click DisplaySettings; dropdown VSyncDropdown 2; click FrameRateDropdown; get Dropdown List; tap DownArrow; tap DownArrow; get Dropdown List; tap Return; get FrameRateDropdown; click ApplyDisplay");
         Assert.Equal("0.63", Value(o, "Dropdown List"));
         Assert.Equal("0.00", Value(o.Substring(o.LastIndexOf("scroll")), "Dropdown List"));
         Assert.StartsWith("3 15", Value(o, "FrameRateDropdown"));
+        Assert.Contains("[log] Set resolution: 1920 x 1080 - FullScreenWindow", o);
     }
 
     [Fact]
