@@ -59,9 +59,9 @@ public static class Program
     static GameObject Find(string name)
     {
         GameObject g = Engine.sceneObjects.LastOrDefault(o => o.name == name && o.activeInHierarchy)
-            ?? Engine.sceneObjects.LastOrDefault(o => o.name == name)
             ?? Engine.sceneObjects.FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<Selectable>() != null
-                && o.GetComponentInChildren<TMP_Text>() != null && o.GetComponentInChildren<TMP_Text>().text == name);
+                && o.GetComponentInChildren<TMP_Text>() != null && o.GetComponentInChildren<TMP_Text>().text == name)
+            ?? Engine.sceneObjects.LastOrDefault(o => o.name == name);
         if (g == null) throw new System.ArgumentException("nothing named " + name);
         return g;
     }
