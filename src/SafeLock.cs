@@ -140,8 +140,7 @@ public class SafeLock : MonoBehaviour
 			w.rimHeight = 0.47f + 0.1f * (sizes[i] - 0.5f);
 			// Wheel j is set by number N-j+1, turned its way, with the pins' offsets of the wheels before it.
 			int k = count - 1 - i;
-			float direction = (count - 1 - k) % 2 == 0 ? 1 : -1;
-			w.gate = Mathf.Repeat(combination[k] + camTurnOffset + (i + 1) * direction * (pinWidth - flySwing), 100);
+			w.gate = Mathf.Repeat(combination[k] + camTurnOffset + (i + 1) * Direction(k, count) * (pinWidth - flySwing), 100);
 			before.driven = w;
 			before = w;
 			wheels[i] = w;
@@ -174,13 +173,21 @@ public class SafeLock : MonoBehaviour
 		string note = "";
 		for(int k = 0; k < count; k++)
 		{
-			note += (k > 0 ? " - " : "") + ((count - 1 - k) % 2 == 0 ? "L" : "R") + combination[k];
+			note += (k > 0 ? " - " : "") + (Direction(k, count) > 0 ? "L" : "R") + combination[k];
 		}
 		combinationText.text = note;
 		if(lockSettings.showCombination)
 		{
 			GameControl.instance.combinationPostit.SetActive(true);
 		}
+	}
+
+	/// <summary>
+	/// The way number k of count is dialled: the last turning left (+1), each one before it the other way.
+	/// </summary>
+	static float Direction(int k, int count)
+	{
+		return (count - 1 - k) % 2 == 0 ? 1 : -1;
 	}
 
 	/// <summary>
@@ -198,8 +205,7 @@ public class SafeLock : MonoBehaviour
 				bool ok = true;
 				if(k > 0)
 				{
-					float direction = (count - 1 - k) % 2 == 0 ? 1 : -1;
-					float travel = Mathf.Repeat(direction * (numbers[k] - numbers[k - 1]), 100);
+					float travel = Mathf.Repeat(Direction(k, count) * (numbers[k] - numbers[k - 1]), 100);
 					if(travel == 0)
 					{
 						travel = 100;

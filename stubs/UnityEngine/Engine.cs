@@ -31,10 +31,12 @@ namespace UnityEngine
         {
             Time.Advance(deltaTime);
             Input.BeginFrame();
-            foreach (Component c in Sorted())
+            // Components added during this frame are not started yet, so one sorted list serves every phase.
+            List<Component> frame = Sorted();
+            foreach (Component c in frame)
                 if (c is Behaviour b && Live(b) && !b.started) { b.started = true; Send(b, "Start"); }
-            foreach (Component c in Sorted()) if (c is Behaviour b && Live(b) && b.started) Send(b, "Update");
-            foreach (Component c in Sorted()) if (c is Behaviour b && Live(b) && b.started) Send(b, "LateUpdate");
+            foreach (Component c in frame) if (c is Behaviour b && Live(b) && b.started) Send(b, "Update");
+            foreach (Component c in frame) if (c is Behaviour b && Live(b) && b.started) Send(b, "LateUpdate");
             FlushDestroyed();
             Input.EndFrame();
         }
