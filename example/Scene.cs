@@ -262,7 +262,7 @@ public static class Scene
         // The cam's notch: the nose rides the rim (100) except from 95 round to 8, lowest from 0 to 1.3.
         lever.raiseFrames = new[] { Key(0, 0), Key(1.3f, 0), Key(8, 100), Key(95, 100), Key(100, 0) };
         // Turning back from 1.3 (101.3 here) to 93 pulls the bolt in.
-        lever.retractFrames = new[] { Key(93, 1), Key(101.3f, 0), Key(150, 0) };
+        lever.retractFrames = new[] { Key(93, 100), Key(101.3f, 0), Key(150, 0) };
         safe.leverTurn = lever;
 
         // The wheel prefab lies under an inactive root, as an asset outside the scene.

@@ -110,9 +110,8 @@ public class GameControl : MonoBehaviour
 			safeDoor.material = solidDoorMat;
 		}
 
-		// Unlike ToggleXRay, this ignores removeDoor, so with removeDoor on and x-ray off the
-		// inner door renderer comes back enabled.
-		safeDoorInner.enabled = !xrayEnabled;
+		// As in ToggleXRay, a removed door keeps the inner door hidden.
+		safeDoorInner.enabled = !xrayEnabled && !safeLock.lockSettings.removeDoor;
 
 		combinationPostit.SetActive(combinationEnabled);
 

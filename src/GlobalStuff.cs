@@ -3,13 +3,9 @@ using UnityEngine.EventSystems;
 
 public class GlobalStuff
 {
-	public static bool isIOS;
+	public static bool isIOS = Application.platform == RuntimePlatform.IPhonePlayer;
 
-	/// <summary>
-	/// Not set in this class, so IsMobile returns false until another class assigns it;
-	/// IsMobileRuntime checks the platform directly instead.
-	/// </summary>
-	private static bool isMobile;
+	private static bool isMobile = IsMobileRuntime();
 
 
 	public static bool IsMobile()

@@ -189,7 +189,7 @@ public class LeverTurn : MonoBehaviour
 				retracting = false;
 			}
 			
-			animTime = leverLoc;
+			animTime = leverLoc * 0.01f;
 		}
 
 		// (do lever raise stuffs second)

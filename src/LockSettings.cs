@@ -149,9 +149,11 @@ public class LockSettings : ScriptableObject
         }
         string[] seedParts = seed.Split('_');
         if(seedParts.Length != 3){
+            Destroy(seedSettings);
             return 0;
         }
         if(!int.TryParse(seedParts[2], NumberStyles.HexNumber, CultureInfo.InvariantCulture.NumberFormat, out seedNum)){
+            Destroy(seedSettings);
             return 0;
         }
         // "Z" adds -2 while "11111" sums to -6, so these two spellings of all tools allowed give
@@ -207,6 +209,7 @@ public class LockSettings : ScriptableObject
         if(seedSettings.fixedWheelFlies){
             added += 1;
         }
+        Destroy(seedSettings);
         // Plain int addition, so a number near int.MaxValue wraps around.
         return seedNum + added;
     }

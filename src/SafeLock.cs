@@ -87,6 +87,7 @@ public class SafeLock : MonoBehaviour
 		{
 			LockSettings parsed;
 			LockSettings.FromSeed(lockSettings.seed, defaultLockSettings, out parsed, out seedNum);
+			Destroy(parsed);
 			activeSeedNum = LockSettings.GetActiveSeed(seedNum, lockSettings.seed, defaultLockSettings);
 		}
 		// Everything below comes from the seeded Random alone, so one seed gives one lock.

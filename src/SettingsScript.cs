@@ -73,6 +73,7 @@ public class SettingsScript : MonoBehaviour
 
     void Awake()
     {
+        isMobile = GlobalStuff.IsMobile();
         LoadNow();
     }
     void Start()

@@ -62,11 +62,12 @@ public class Stopwatch : MonoBehaviour {
     }
 
     /// <summary>
-    /// Returns the three digits after the decimal point, e.g. 0.345 gives "345"; invariant culture
-    /// keeps the separator a '.' on every locale.
+    /// Returns the three digits after the decimal point, e.g. 0.345 gives "345", and 0.9996 gives
+    /// "999" rather than rounding up to "000"; invariant culture keeps the separator a '.' on
+    /// every locale.
     /// </summary>
     public string DecimalOnly(float num) {
-        string s = num.ToString("F3", CultureInfo.InvariantCulture);
+        string s = Mathf.Min(num, 0.999f).ToString("F3", CultureInfo.InvariantCulture);
         if (s.Contains(".")) {
             s = s.Substring(s.IndexOf('.')+1);
             while (s.Length < 3) {

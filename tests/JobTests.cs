@@ -84,6 +84,18 @@ public class JobTests
     }
 
     [Fact]
+    public void TurningBackThroughTheContactAreaPullsTheLeverInStepByStep()
+    {
+        string setup = twoWheels + "; click Generate";
+        string note = Value(Play(setup + "; get CombinationText"), "CombinationText");
+        string back = string.Concat(System.Linq.Enumerable.Repeat("turn -1\nget Lever\n", 98));
+        string o = Play(setup + "\n" + Dial(note).Replace("turn -98\n", back));
+        Assert.Contains("[sound] win", o);
+        // The lever's x runs from rest (0) to fully pulled in (-0.06) through the poses between.
+        Assert.Contains("object Lever: shown at (-0.03,", o);
+    }
+
+    [Fact]
     public void ASealedMessageRidesInTheSeedAndShowsOnceCracked()
     {
         string setup = twoWheels + "; click SealMessage; type MessageField meet at noon; click Generate";
