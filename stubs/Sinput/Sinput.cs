@@ -33,7 +33,7 @@ public static class Sinput
         return null;
     }
 
-    // how: 0 held, 1 pressed this frame, 2 released this frame.
+    // down: pressed this frame; otherwise held.
     static bool Any(KeyCode[] keys, bool down)
     {
         foreach (KeyCode k in keys)
