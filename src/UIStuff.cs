@@ -267,8 +267,8 @@ public class UIStuff : MonoBehaviour {
                 tutorialMenu.firstSelected = b;
             }
 
-            //needed to convert to integer stored inside delegate function
-            int tutIndex = i + 1 - 1;
+            // A copy per button, so each delegate keeps its own index.
+            int tutIndex = i;
             b.onClick.AddListener(() => BeginTutorial(tutIndex));
 
 
