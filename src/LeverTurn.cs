@@ -96,7 +96,7 @@ public class LeverTurn : MonoBehaviour
 		leverCamFrame = Mathf.Max(lowestPosAnimStuffUp, leverCamFrame);
 
 		// onCam is false when the fence position, not the cam profile, sets the lever height.
-		onCam = (leverCamFrame == lowestPosAnimStuffUp) ? false : true;
+		onCam = leverCamFrame != lowestPosAnimStuffUp;
 		
 		
 		// Retraction starts when a negative turn carries the cam from above the 1.3 mark to at or
@@ -171,8 +171,6 @@ public class LeverTurn : MonoBehaviour
 				camTurn += 100;
 			}
 			
-			float leverLoc = 0;
-			
 			for(int x = 0; x < retractFrames.Length - 1; x++)
 			{
 				if (camTurn >= retractFrames[x].camTurning && camTurn < retractFrames[x + 1].camTurning)
@@ -182,14 +180,12 @@ public class LeverTurn : MonoBehaviour
 				}
 			}
 			
-			leverLoc = leverCamFrame;
-
 			if(camTurn > 101.3f)
 			{
 				retracting = false;
 			}
 			
-			animTime = leverLoc * 0.01f;
+			animTime = leverCamFrame * 0.01f;
 		}
 
 		// (do lever raise stuffs second)
